@@ -383,10 +383,10 @@ namespace CustomUI
             m_TotalItemLength = System.Convert.ToSingle(m_CoreObject.Count) * m_ContentDistance;
 
             float tempoffset = 0f;
-            for (int i = 0; i < m_Contents.Count; ++i )
+            for (int i = 0; suc && i < m_CoreObject.Count; ++i )
             {
-                // Offsets are built per pooled tile, not per core item, so nearest-item and focus
-                // lookups only reach indices below the pool size.
+                // Offsets are built per core item, not per pooled tile, and only when the pool was
+                // built.
                 m_ItemOffset.Add(GetPos(tempoffset));
                 tempoffset += m_ContentDistance;
             }
@@ -437,8 +437,8 @@ namespace CustomUI
 
         void SetOffsetToItem(int index)
         {
-            // Indices outside the pool are silently ignored and leave focus and offset unchanged.
-            if (index < 0 || index >= m_Contents.Count)
+            // Indices outside the items are silently ignored and leave focus and offset unchanged.
+            if (index < 0 || index >= m_ItemOffset.Count)
             {
                 return;
             }
