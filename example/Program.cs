@@ -64,14 +64,13 @@ namespace CustomUIExample
             Print("dragged 250 to the left", carousel.transform, true);
             RunFrames(3f);
             Print("glided and snapped", carousel.transform, true);
-            string centred;
+            // Stepping backward from the focus, item 9 is first centred by the step across the seam.
             do
             {
-                centred = Centred(carousel.transform, true);
                 loop.MoveBackward();
                 RunFrames(loop.m_AutoMoveTime + 0.1f);
                 Print("MoveBackward", carousel.transform, true);
-            } while (!(centred == "item0" && Centred(carousel.transform, true) == "item9"));
+            } while ("item9" != Centred(carousel.transform));
 
             Console.WriteLine();
             Console.WriteLine("Scene 2: bounded vertical strip, 4 items, dragged through m_ContentObj");
@@ -144,10 +143,9 @@ namespace CustomUIExample
                 .OrderBy(card => horizon ? card.transform.localPosition.x : card.transform.localPosition.y);
         }
 
-        static string Centred(Transform parent, bool horizon)
+        static string Centred(Transform parent)
         {
-            Card card = VisableCards(parent, horizon).OrderBy(c => Math.Abs(horizon ? c.transform.localPosition.x : c.transform.localPosition.y)).First();
-            return card.m_Item.m_Title;
+            return VisableCards(parent, true).First(card => Math.Abs(card.transform.localPosition.x) < 0.5f).m_Item.m_Title;
         }
 
         static void Print(string step, Transform parent, bool horizon)

@@ -1,4 +1,3 @@
-using CustomUI;
 using UnityEngine;
 using Xunit;
 

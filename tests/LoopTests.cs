@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CustomUI;
 using UnityEngine;
 using Xunit;
 

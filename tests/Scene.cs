@@ -2,7 +2,6 @@
 // host's part (frames and pointer events), joined as the example joins them.
 using System.Collections.Generic;
 using System.Linq;
-using CustomUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
