@@ -65,6 +65,13 @@ namespace CustomUI
             // 8 units moved with deltaTime 0.016 gives 500 units per second.
             Vector2 delta = pos - m_LastDragPos;
             m_LastDragPos = pos;
+            // With the game paused (time scale 0) deltaTime is zero, so the release carries no
+            // velocity.
+            if (Time.deltaTime <= 0f)
+            {
+                m_Content.DragEnd(Vector3.zero);
+                return;
+            }
             switch (m_DragDirection)
             {
                 case DragDirection.Horizon:

@@ -136,6 +136,8 @@ namespace CustomUI
 
             m_FocusIndex = -1;
 
+            // A step still running would go on moving the offset and set its old focus.
+            StopAllCoroutines();
             m_MovingState = MoveState.Static;
             SetDragVelocity(Vector3.zero);
             m_DragOffset = Vector3.zero;
@@ -306,6 +308,13 @@ namespace CustomUI
             m_TotalItemLength = 0f;
             m_DisplayPos.Clear();
             m_ItemOffset.Clear();
+            // A step still running is stopped, and the tiles of an earlier build destroyed,
+            // before the new pool is made.
+            StopAllCoroutines();
+            for (int i = 0; i < m_Contents.Count; ++i)
+            {
+                Destroy(((Component)m_Contents[i]).gameObject);
+            }
             m_Contents.Clear();
 
             m_ObjMapping.Clear();
@@ -328,6 +337,7 @@ namespace CustomUI
                 ISubDragContentInterf inter = handle.GetComponent<ISubDragContentInterf>();
                 if(null == inter)
                 {
+                    Destroy(handle);
                     suc = false;
                     break;
                 }
@@ -664,8 +674,8 @@ namespace CustomUI
             }
             m_DragOffset = destpos;
             RefreshContent();
-            // Focus is set directly here, so m_FocusAction is not invoked after an animated step.
-            m_FocusIndex = index;
+            // The focus is set and reported to m_FocusAction as a snap does.
+            SetOffsetToItem(index);
             SetDragVelocity(Vector3.zero);
             m_MovingState = MoveState.Static;
         }

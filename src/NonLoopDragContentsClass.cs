@@ -108,6 +108,8 @@ namespace CustomUI
 	    }
 	    waitDel.Clear();
 	    m_FocusIndex = -1;
+	    // A step still running would go on moving the offset and set its old focus.
+	    StopAllCoroutines();
 	    m_MovingState = MoveState.Static;
 	    SetDragVelocity(Vector3.zero);
 	    m_DragOffset = Vector3.zero;
@@ -245,6 +247,13 @@ namespace CustomUI
 	    // The max bound does not depend on the card count, so it is set before the early return;
 	    // the min bound needs the last card and is set only on success.
 	    m_MaxDragOffsetPos = GetMaxDragOffset();
+	    // A step still running is stopped, and the cards of an earlier build destroyed,
+	    // before the new ones are made.
+	    StopAllCoroutines();
+	    for (int i = 0; i < m_Contents.Count; ++i)
+	    {
+		GameObject.Destroy(((Component)m_Contents[i]).gameObject);
+	    }
 	    m_Contents.Clear();
 	    m_ItemOffset.Clear();
 	    if(m_CoreObject.Count < 1)
@@ -263,6 +272,7 @@ namespace CustomUI
 		ISubDragContentInterf displayobj = obj.GetComponent<ISubDragContentInterf>();
 		if (null == displayobj)
 		{
+		    GameObject.Destroy(obj);
 		    bSuccess = false;
 		    break;
 		}
@@ -369,7 +379,7 @@ namespace CustomUI
 	    {
 		return;
 	    }
-	    m_DragOffset += delta * GetDragRatio();
+	    m_DragOffset += delta * GetDragRatio(delta);
 	    ClampDragOffset(ref m_DragOffset);
 	}
 
@@ -575,28 +585,29 @@ namespace CustomUI
 	    }
 	    m_DragOffset = destpos;
 	    RefreshContent();
-	    // Here the focus changes without calling m_FocusAction.
-	    m_FocusIndex = index;
+	    // The focus is set and reported to m_FocusAction as a snap does.
+	    SetOffsetToItem(index);
 	    SetDragVelocity(Vector3.zero);
 	    m_MovingState = MoveState.Static;
 	}
 
-	//get the drageRatio,when the contents is very near the border, slow the drag
-	private float GetDragRatio()
+	//get the drageRatio,when the contents is very near the border it heads for, slow the drag
+	private float GetDragRatio(Vector3 delta)
 	{
 	    Vector3 leftOffset = m_DragOffset - m_MinDragOffsetPos;
 	    Vector3 rightOffset = m_MaxDragOffsetPos - m_DragOffset;
 	    float totalOffset = 0f;
 	    if(ItemDirection.Horizon == m_ItemDirection)
 	    {
-		totalOffset = leftOffset.x < rightOffset.x ? leftOffset.x : rightOffset.x;
+		totalOffset = delta.x < 0f ? leftOffset.x : rightOffset.x;
 	    }
 	    else
 	    {
-		totalOffset = leftOffset.y < rightOffset.y ? leftOffset.y : rightOffset.y;
+		totalOffset = delta.y < 0f ? leftOffset.y : rightOffset.y;
 	    }
-	    // Within 30% of a card from a bound the drag is slowed quadratically, e.g. 15 units left
-	    // of 30 gives 0.5 squared = 0.25; at the bound it is 0.
+	    // Within 30% of a card from the bound it heads for the drag is slowed quadratically, e.g.
+	    // 15 units left of 30 gives 0.5 squared = 0.25; at the bound it is 0. A drag back away
+	    // from a bound is measured against the other one, so it is not slowed there.
 	    totalOffset /= m_ContentDistance * 0.3f;
 	    if(totalOffset > 1)
 	    {

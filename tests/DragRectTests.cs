@@ -22,6 +22,12 @@ namespace CustomUI.Tests
             Assert.Equal(new[] { new Vector3(-10f, 5f, 0f) }, content.m_Deltas);
             Assert.Equal(-4f / Scene.m_FrameTime, content.m_Velocity.x, 2);
             Assert.Equal(0f, content.m_Velocity.y);
+
+            // Released while the game is paused, with deltaTime 0: no velocity, not an infinite one.
+            Scene.Drag(dragRect, new Vector2(86f, 55f), new Vector2(80f, 55f));
+            Engine.RunFrame(0f);
+            Scene.Release(dragRect, new Vector2(70f, 50f));
+            Assert.Equal(Vector3.zero, content.m_Velocity);
         }
 
         [Fact]

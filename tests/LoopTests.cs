@@ -41,6 +41,10 @@ namespace CustomUI.Tests
             Assert.Equal(new[] { 0 }, m_Reported);
             Assert.Equal("8@-200 9@-100 0@0 1@100 2@200", Scene.Layout(obj, true));
 
+            // Built again without clearing: the old tiles are destroyed, not left behind.
+            loop.FinishAddSubContent(1);
+            Assert.Equal(7, Scene.Cards(obj).Count);
+
             loop.ClearSubContent();
             Assert.Equal(-1, m_Reported.Last());
             Assert.Empty(Scene.Cards(obj));
@@ -78,12 +82,22 @@ namespace CustomUI.Tests
             Assert.Equal(-66.7f, VisableCard(obj, 9).m_Offset.x, 1f);
             Scene.RunFrames(10);
             Assert.Equal("7@-200 8@-100 9@0 0@100 1@200", Scene.Layout(obj, true));
+            Assert.Equal(9, m_Reported.Last());
 
             loop.MoveForward();
             Scene.RunFrames(2);
             Assert.Equal(66.7f, VisableCard(obj, 0).m_Offset.x, 1f);
             Scene.RunFrames(10);
             Assert.Equal("8@-200 9@-100 0@0 1@100 2@200", Scene.Layout(obj, true));
+            Assert.Equal(0, m_Reported.Last());
+
+            // A rebuild during a step ends the step, which then moves nothing and reports nothing.
+            loop.MoveForward();
+            Scene.RunFrames(2);
+            loop.FinishAddSubContent(5);
+            Scene.RunFrames(10);
+            Assert.Equal("3@-200 4@-100 5@0 6@100 7@200", Scene.Layout(obj, true));
+            Assert.Equal(5, m_Reported.Last());
         }
 
         [Fact]

@@ -35,6 +35,10 @@ namespace CustomUI.Tests
             Assert.Equal(new[] { 2 }, m_Reported);
             Assert.Equal("0@-200 1@-100 2@0 3@100", Scene.Layout(obj, true));
 
+            // Built again without clearing: the old cards are destroyed, not left behind.
+            strip.AddSubContent(new TestItem { m_Index = 4 }, true);
+            Assert.Equal("0@0 1@100 2@200 3@300 4@400", Scene.Layout(obj, true));
+
             strip.ClearSubContent();
             Assert.Equal(-1, m_Reported.Last());
             Assert.Empty(Scene.Cards(obj));
@@ -70,6 +74,9 @@ namespace CustomUI.Tests
             Assert.Equal("0@17.5 1@117.5 2@217.5 3@317.5", Scene.Layout(obj, true));
             strip.Drag(new Vector3(100f, 0f, 0f));
             Assert.Equal("0@30 1@130 2@230 3@330", Scene.Layout(obj, true));
+            // Dragged back from the bound, the strip follows at full speed.
+            strip.Drag(new Vector3(-10f, 0f, 0f));
+            Assert.Equal("0@20 1@120 2@220 3@320", Scene.Layout(obj, true));
         }
 
         [Fact]
@@ -83,11 +90,21 @@ namespace CustomUI.Tests
             Assert.Equal(50f, Scene.Cards(obj)[2].m_Offset.x, 1f);
             Scene.RunFrames(30);
             Assert.Equal("0@-200 1@-100 2@0 3@100", Scene.Layout(obj, true));
+            Assert.Equal(2, m_Reported.Last());
 
             Assert.True(strip.MoveBackward2());
             Assert.False(strip.MoveForward2());
             Scene.RunFrames(40);
             Assert.Equal("0@-100 1@0 2@100 3@200", Scene.Layout(obj, true));
+            Assert.Equal(1, m_Reported.Last());
+
+            // A rebuild during a step ends the step, which then moves nothing and reports nothing.
+            strip.MoveForward();
+            Scene.RunFrames(5);
+            strip.FinishAddSubContent(3);
+            Scene.RunFrames(40);
+            Assert.Equal("0@-300 1@-200 2@-100 3@0", Scene.Layout(obj, true));
+            Assert.Equal(3, m_Reported.Last());
         }
 
         [Fact]

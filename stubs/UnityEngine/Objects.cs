@@ -180,6 +180,11 @@ namespace UnityEngine
                 Engine.m_Coroutines.Add(new KeyValuePair<MonoBehaviour, IEnumerator>(this, routine));
             }
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.m_Coroutines.RemoveAll(routine => routine.Key == this);
+        }
     }
 
     public class ScriptableObject : Object
