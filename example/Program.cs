@@ -64,13 +64,13 @@ namespace CustomUIExample
             Print("dragged 250 to the left", carousel.transform, true);
             RunFrames(3f);
             Print("glided and snapped", carousel.transform, true);
-            // Stepping backward from the focus, item 9 is first centred by the step across the seam.
+            // Stepping backward from the focus, item 9 is first reported by the step across the seam.
             do
             {
                 loop.MoveBackward();
                 RunFrames(loop.m_AutoMoveTime + 0.1f);
                 Print("MoveBackward", carousel.transform, true);
-            } while ("item9" != Centred(carousel.transform));
+            } while (9 != m_ReportedFocus);
 
             Console.WriteLine();
             Console.WriteLine("Scene 2: bounded vertical strip, 4 items, dragged through m_ContentObj");
@@ -141,11 +141,6 @@ namespace CustomUIExample
             return parent.Cast<Transform>().Select(child => child.GetComponent<Card>())
                 .Where(card => card.m_Visable)
                 .OrderBy(card => horizon ? card.transform.localPosition.x : card.transform.localPosition.y);
-        }
-
-        static string Centred(Transform parent)
-        {
-            return VisableCards(parent, true).First(card => Math.Abs(card.transform.localPosition.x) < 0.5f).m_Item.m_Title;
         }
 
         static void Print(string step, Transform parent, bool horizon)

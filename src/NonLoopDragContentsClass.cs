@@ -605,7 +605,7 @@ namespace CustomUI
 	    {
 		totalOffset = delta.y < 0f ? leftOffset.y : rightOffset.y;
 	    }
-	    // Within 30% of a card from the bound it heads for the drag is slowed quadratically, e.g.
+	    // Within 30% of a card from the bound it heads for, the drag is slowed quadratically, e.g.
 	    // 15 units left of 30 gives 0.5 squared = 0.25; at the bound it is 0. A drag back away
 	    // from a bound is measured against the other one, so it is not slowed there.
 	    totalOffset /= m_ContentDistance * 0.3f;
