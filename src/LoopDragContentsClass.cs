@@ -274,7 +274,7 @@ namespace CustomUI
             int next = Mathf.FloorToInt((nearestItemDistance + halflen) / m_ContentDistance);
             int tail = Mathf.FloorToInt((halflen - nearestItemDistance) / m_ContentDistance);
             
-            float pos = nearestItemDistance - System.Convert.ToSingle(next) * m_ContentDistance;
+            float pos = nearestItemDistance - next * m_ContentDistance;
 
             int id = nearestItemIndex - next;
             // Indices before the first item wrap to the end of the list, keeping the carousel
@@ -333,7 +333,7 @@ namespace CustomUI
             int count = GetDisplayItemNumber();
             for (int i = 0; i < count; ++i )
             {
-                GameObject handle = Instantiate(m_DisplayPrefab) as GameObject;
+                GameObject handle = Instantiate(m_DisplayPrefab);
                 ISubDragContentInterf inter = handle.GetComponent<ISubDragContentInterf>();
                 if(null == inter)
                 {
@@ -390,7 +390,7 @@ namespace CustomUI
             }
 
             // One full loop period; WrapOffset and MoveItemCoroutine shift by this amount.
-            m_TotalItemLength = System.Convert.ToSingle(m_CoreObject.Count) * m_ContentDistance;
+            m_TotalItemLength = m_CoreObject.Count * m_ContentDistance;
 
             float tempoffset = 0f;
             for (int i = 0; suc && i < m_CoreObject.Count; ++i )
