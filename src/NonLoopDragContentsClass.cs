@@ -214,7 +214,6 @@ namespace CustomUI
 	// Use this for initialization
 	void Start ()
 	{
-	    RectTransform t = GetComponent<RectTransform>();
 	}
 	
 	// Update is called once per frame
