@@ -472,7 +472,7 @@ namespace CustomUI
 	private float GetNearestItemDistance(ref int index)
 	{
 	    // Sentinel larger than any expected offset; with no cards index stays -1.
-	    float totaloffset = 1000000f;
+	    float mindistance = 1000000f;
 	    index = -1;
 	    float curoffset = 0f;
 	    if (ItemDirection.Horizon == m_ItemDirection)
@@ -480,9 +480,9 @@ namespace CustomUI
 		for (int i = 0; i < m_ItemOffset.Count; ++i)
 		{
 		    curoffset = m_DragOffset.x + m_ItemOffset[i].x;
-		    if (Mathf.Abs(curoffset) < Mathf.Abs(totaloffset))
+		    if (Mathf.Abs(curoffset) < Mathf.Abs(mindistance))
 		    {
-			totaloffset = curoffset;
+			mindistance = curoffset;
 			index = i;
 		    }
 		}
@@ -492,14 +492,14 @@ namespace CustomUI
 		for(int i = 0; i < m_ItemOffset.Count; ++i)
 		{
 		    curoffset = m_DragOffset.y + m_ItemOffset[i].y;
-		    if (Mathf.Abs(curoffset) < Mathf.Abs(totaloffset))
+		    if (Mathf.Abs(curoffset) < Mathf.Abs(mindistance))
 		    {
-			totaloffset = curoffset;
+			mindistance = curoffset;
 			index = i;
 		    }
 		}
 	    }
-	    return totaloffset;
+	    return mindistance;
 	}
 
 	//combine attractive to the velocity of contents
